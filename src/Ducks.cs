@@ -1,0 +1,65 @@
+using UnityEngine;
+
+/// <summary>
+/// Moves the flock's shared follow target to random spots in the pond, one after another.
+/// </summary>
+public class Ducks : MonoBehaviour
+{
+    [SerializeField] private Collider m_pondCollider;
+    [SerializeField] private Transform m_ducksFollowTargetParent;
+    [SerializeField] private Transform m_ducksFollowTarget;
+    [SerializeField] private float m_movementTime;
+
+    private void Start()
+    {
+        ChangeCommonDestination();
+    }
+
+    private void ChangeCommonDestination()
+    {
+        Vector3 targetPos = GetRandomPointInCollider();
+        // Kept at the parent's height so the target stays level.
+        targetPos.y = m_ducksFollowTargetParent.position.y;
+
+
+        // Each finished tween picks the next point, so the loop never stops.
+        LeanTween.move(m_ducksFollowTarget.gameObject, targetPos, m_movementTime).setOnComplete(ChangeCommonDestination);
+    }
+
+    private Vector3 GetRandomPointInCollider()
+    {
+        Vector3 point = new Vector3(
+            Random.Range(m_pondCollider.bounds.min.x, m_pondCollider.bounds.max.x),
+            Random.Range(m_pondCollider.bounds.min.y, m_pondCollider.bounds.max.y),
+            Random.Range(m_pondCollider.bounds.min.z, m_pondCollider.bounds.max.z)
+        );
+
+        // Retries until the point lies inside the collider, since bounds can cover more than its
+        // shape.
+        if (point != m_pondCollider.ClosestPoint(point))
+            point = GetRandomPointInCollider();
+
+        return point;
+    }
+
+    public void SetDestination(Vector3 dest)
+    {
+        // Teleports the target; the running tween keeps going and keeps moving it toward its own
+        // point.
+        dest.y = m_ducksFollowTargetParent.position.y;
+        m_ducksFollowTarget.transform.position = dest;
+    }
+
+    [ContextMenu("Next Dest")]
+    public void SetNextDestination()
+    {
+        // Starts another tween without cancelling the running one.
+        ChangeCommonDestination();
+    }
+
+    private void OnDrawGizmos()
+    {
+        Gizmos.color = Color.blue;
+        Gizmos.DrawSphere(m_ducksFollowTarget.position, 0.2f);
+    }
+}
