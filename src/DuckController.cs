@@ -70,9 +70,9 @@ public class DuckController : MonoBehaviour
 
     private void AvoidCursor()
     {
-        // Scales the cursor-to-duck vector from the world origin, e.g. offset (1,0,2) and distance
-        // 3 give (3,0,6).
-        m_runawayDestination = (transform.position - PlayerControls.MousePosition) * m_runawayDistance;
+        // Scales the cursor-to-duck vector from the duck's own position, e.g. offset (1,0,2) and
+        // distance 3 give the duck's position plus (3,0,6).
+        m_runawayDestination = transform.position + (transform.position - PlayerControls.MousePosition) * m_runawayDistance;
 
         // Only a mesh point within 3 units of that spot is used; otherwise the agent keeps its old
         // path.

@@ -44,10 +44,12 @@ public class Ducks : MonoBehaviour
 
     public void SetDestination(Vector3 dest)
     {
-        // Teleports the target; the running tween keeps going and keeps moving it toward its own
-        // point.
+        // Cancels the running tween and holds the target at dest for one leg, then wanders on from
+        // there.
         dest.y = m_ducksFollowTargetParent.position.y;
+        LeanTween.cancel(m_ducksFollowTarget.gameObject);
         m_ducksFollowTarget.transform.position = dest;
+        LeanTween.move(m_ducksFollowTarget.gameObject, dest, m_movementTime).setOnComplete(ChangeCommonDestination);
     }
 
     [ContextMenu("Next Dest")]
