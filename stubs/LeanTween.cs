@@ -52,7 +52,7 @@ public class LTDescr
             return false;
         if (m_loops < 0 || --m_loops > 0)
         {
-            m_elapsed = 0;
+            m_elapsed -= m_time;
             return false;
         }
         m_onComplete?.Invoke();
