@@ -16,6 +16,7 @@ public static class Stage
     public static void Clean()
     {
         SceneManager.LoadScene("Test");
+        Mouse(0, 0);
         UnityEngine.Random.InitState(1);
     }
 
@@ -23,7 +24,7 @@ public static class Stage
     {
         var go = new GameObject(typeof(T).Name);
         go.transform.position = new Vector3(x, y, z);
-        return go.AddComponent<T>();
+        return go.GetComponent<T>() ?? go.AddComponent<T>();
     }
 
     public static BoxCollider Box(Component on, Vector3 size, bool isTrigger = false)
@@ -59,7 +60,7 @@ public static class Stage
     }
 
     /// <summary>
-    /// The player, dialogue box, backdrop and top-down camera (20 pixels a unit, the screen's centre
+    /// The player, dialogue box, characters, backdrop and top-down camera (20 pixels a unit, the screen's centre
     /// over the origin) that the cursor and story scripts reach through their singletons, and a beat
     /// that searches from its Start when asked to.
     /// </summary>
@@ -76,6 +77,7 @@ public static class Stage
         player.AddComponent<HotspotFinder>().Set("m_maxDistance", 100f).Set("m_minDistance", 10f)
             .Set("m_fillImage", Add<Image>()).Set("m_fillImageParent", Add<RectTransform>());
         Dialogue();
+        Add<MortyManager>().Set("m_carMorty", new GameObject("Car character"));
         var beat = Add<StoryBeat>().Set("m_hotspots", hotspots.ToList());
         if (searching)
             beat.OnStart.AddListener(beat.StartLookingForHotspots);
