@@ -193,7 +193,11 @@ while (!Host.HasQuit && (line = Console.ReadLine()) != null)
     if (words.Length == 0 || words[0].StartsWith("#"))
         continue;
     if (words[0] == "next")
-        dialogue.ProgressNarrative();
+    {
+        // The continue button shows only while the dialogue box does.
+        if (dialogue.gameObject.activeInHierarchy)
+            dialogue.ProgressNarrative();
+    }
     else if (words[0] == "quit")
         scenes.QuitApp();
     else

@@ -23,16 +23,44 @@ public class LTDescr
         m_time = time;
     }
 
-    public LTDescr setOnUpdate(Action<float> onUpdate) { m_onUpdate = onUpdate; return this; }
-    public LTDescr setOnComplete(Action onComplete) { m_onComplete = onComplete; return this; }
-    public LTDescr setEaseInOutSine() { m_ease = t => (float)(1 - Math.Cos(Math.PI * t)) / 2; return this; }
-    public LTDescr setEaseOutCirc() { m_ease = t => (float)Math.Sqrt(1 - (t - 1) * (t - 1)); return this; }
-    public LTDescr setDelay(float delay) { m_elapsed = -delay; return this; }
+    public LTDescr setOnUpdate(Action<float> onUpdate)
+    {
+        m_onUpdate = onUpdate;
+        return this;
+    }
+
+    public LTDescr setOnComplete(Action onComplete)
+    {
+        m_onComplete = onComplete;
+        return this;
+    }
+
+    public LTDescr setEaseInOutSine()
+    {
+        m_ease = t => (float)(1 - Math.Cos(Math.PI * t)) / 2;
+        return this;
+    }
+
+    public LTDescr setEaseOutCirc()
+    {
+        m_ease = t => (float)Math.Sqrt(1 - (t - 1) * (t - 1));
+        return this;
+    }
+
+    public LTDescr setDelay(float delay)
+    {
+        m_elapsed = -delay;
+        return this;
+    }
 
     /// <summary>
     /// The number of runs from the same start; -1 repeats for ever.
     /// </summary>
-    public LTDescr setRepeat(int repeat) { m_loops = repeat; return this; }
+    public LTDescr setRepeat(int repeat)
+    {
+        m_loops = repeat;
+        return this;
+    }
 
     /// <summary>
     /// Advances the tween; true once it has finished.

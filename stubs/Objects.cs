@@ -168,7 +168,7 @@ namespace UnityEngine
     public class WaitForSeconds
     {
         internal readonly float m_seconds;
-        public WaitForSeconds(float seconds) { m_seconds = seconds; }
+        public WaitForSeconds(float seconds) => m_seconds = seconds;
     }
 
     public class ScriptableObject : Object
@@ -179,7 +179,7 @@ namespace UnityEngine
     public class Texture2D : Object
     {
         public int width, height;
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public Texture2D(int width, int height) => (this.width, this.height) = (width, height);
     }
 
     public class Sprite : Object { }
@@ -248,7 +248,11 @@ namespace UnityEngine
         public static Vector3 mousePosition;
     }
 
-    public enum CursorMode { Auto, ForceSoftware }
+    public enum CursorMode
+    {
+        Auto,
+        ForceSoftware
+    }
 
     public static class Cursor
     {
@@ -297,6 +301,6 @@ namespace UnityEngine
     public class DefaultExecutionOrder : Attribute
     {
         public readonly int order;
-        public DefaultExecutionOrder(int order) { this.order = order; }
+        public DefaultExecutionOrder(int order) => this.order = order;
     }
 }
