@@ -12,7 +12,6 @@ namespace UnityEngine.Events
     {
         private readonly List<UnityAction> m_calls = new List<UnityAction>();
         public void AddListener(UnityAction call) => m_calls.Add(call);
-        public void RemoveListener(UnityAction call) => m_calls.Remove(call);
 
         public void Invoke()
         {
@@ -48,7 +47,6 @@ namespace UnityEngine.AI
     public struct NavMeshHit
     {
         public Vector3 position;
-        public bool hit;
     }
 
     public static class NavMesh
@@ -63,8 +61,8 @@ namespace UnityEngine.AI
         {
             var point = area.ClosestPoint(sourcePosition);
             point.y = area.center.y;
-            hit = new NavMeshHit { position = point, hit = Vector3.Distance(point, sourcePosition) <= maxDistance };
-            return hit.hit;
+            hit = new NavMeshHit { position = point };
+            return Vector3.Distance(point, sourcePosition) <= maxDistance;
         }
     }
 

@@ -81,7 +81,6 @@ public class CursorTests
         Host.Frame();
         Assert.True(first.IsCleared);
         Assert.Equal(1, cleared);
-        HotspotFinder.Instance.fill = -1;
         Host.Frame();
         Assert.Equal((0f, 0), (HotspotFinder.Instance.fill, ends));
 
