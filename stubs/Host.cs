@@ -108,7 +108,7 @@ namespace UnityEngine
 
         private static void StepPhysics(float deltaTime)
         {
-            var colliders = Colliders().ToList();
+            var colliders = Colliders();
             foreach (var body in s_objects.Where(go => go.activeInHierarchy).Select(go => go.GetComponent<Rigidbody>()).Where(b => b != null && !b.isKinematic))
             {
                 body.velocity *= Math.Max(0, 1 - body.drag * deltaTime);
@@ -133,7 +133,7 @@ namespace UnityEngine
             s_mouseOver = over;
         }
 
-        internal static IEnumerable<Collider> Colliders() =>
+        internal static List<Collider> Colliders() =>
             s_objects.Where(go => go.activeInHierarchy).SelectMany(go => go.m_components.OfType<Collider>()).ToList();
 
         private static void SendToObject(GameObject target, string message, params object[] args)
