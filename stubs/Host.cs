@@ -66,7 +66,7 @@ namespace UnityEngine
             foreach (var behaviour in pending)
                 Load(behaviour);
 
-            var order = s_behaviours.OrderBy(b => b.GetType().GetCustomAttribute<DefaultExecutionOrder>()?.order ?? 0).ToArray();
+            var order = s_behaviours.OrderBy(b => b.m_order).ToArray();
             Run(order, null);
             Run(order, "FixedUpdate");
             StepPhysics(deltaTime);
@@ -177,6 +177,7 @@ namespace UnityEngine
             }
             if (component is MonoBehaviour behaviour)
             {
+                behaviour.m_order = behaviour.GetType().GetCustomAttribute<DefaultExecutionOrder>()?.order ?? 0;
                 s_behaviours.Add(behaviour);
                 if (s_playing)
                     Load(behaviour);

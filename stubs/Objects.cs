@@ -159,6 +159,7 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool m_loaded, m_awoken, m_started;
+        internal int m_order;
         public Coroutine StartCoroutine(IEnumerator routine) => Host.StartCoroutine(this, routine);
         public void StopAllCoroutines() => Host.StopCoroutines(this);
     }
