@@ -128,7 +128,7 @@ var car = Make("Toy car", 8, 0.5f, -6);
 Box(car, new Vector3(2, 1, 2));
 var carBody = car.AddComponent<Rigidbody>();
 var carRenderer = car.AddComponent<Renderer>();
-var pickable = car.AddComponent<Pickable>().Set("m_rigidBody", carBody).Set("m_pickupOffset", new Vector3(0, 0.5f, 0));
+var pickable = car.AddComponent<Pickable>().Set("m_rigidBody", carBody);
 car.AddComponent<HoverInteractable>().InteractEvent.AddListener(pickable.OnPickup);
 pickable.OnFirstPickUp.AddListener(car.AddComponent<MaterialSwapper>().Set("m_renderer", carRenderer).Set("m_material", new Material { name = "painted" }).SetMaterial);
 var carSounds = new[] { Sound(car, "engine loop"), Sound(car, "engine start"), Sound(car, "engine stop") };

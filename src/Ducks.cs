@@ -55,7 +55,8 @@ public class Ducks : MonoBehaviour
     [ContextMenu("Next Dest")]
     public void SetNextDestination()
     {
-        // Starts another tween without cancelling the running one.
+        // Cancels the running tween so only one chain moves the target.
+        LeanTween.cancel(m_ducksFollowTarget.gameObject);
         ChangeCommonDestination();
     }
 

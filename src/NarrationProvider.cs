@@ -47,7 +47,7 @@ public class NarrationProvider : MonoBehaviour
     {
         // Queues a conversation that was asked for while another was open, and starts it when the
         // box frees up.
-        if (m_waitingForNarative && !NarrativeUI.Instance.IsInUse)
+        if (m_waitingForNarative && NarrativeUI.Instance != null && !NarrativeUI.Instance.IsInUse)
         {
             m_waitingForNarative = false;
             StartNarrative();
@@ -67,8 +67,7 @@ public class NarrationProvider : MonoBehaviour
         }
         else
         {
-            // Also queued when NarrativeUI.Instance is null, but Update then reads Instance
-            // without a check.
+            // Also queued when NarrativeUI.Instance is null, until Update finds a free box.
             m_waitingForNarative = true;
         }
     }

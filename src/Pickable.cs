@@ -40,7 +40,7 @@ public class Pickable : Interactable
                 Debug.LogError("missing rb on " + gameObject, gameObject);
             // Recorded once at pickup so the object keeps this depth from the camera while
             // dragged.
-            m_zDistanceToCamera = Vector3.Distance(Camera.main.transform.position, this.transform.position);
+            m_zDistanceToCamera = Camera.main.WorldToScreenPoint(this.transform.position).z;
         }
         else
         {

@@ -60,6 +60,9 @@ public class PlayIfMoving : MonoBehaviour
         }
         else if (m_drivingContinuousAudio.isPlaying && !m_isFadingOut)
         {
+            // Ends an unfinished fade-in, so it neither fights the fade-out nor clears
+            // m_isFadingIn early.
+            LeanTween.cancel(gameObject);
             if (m_stoppingAudio != null)
                 StartPlayingWithFade(m_stoppingAudio);
             // isPlaying stays true during the fade, and m_isFadingOut stops a second fade from

@@ -12,7 +12,7 @@ public class SceneDirector : MonoBehaviour
     [ContextMenu("NextScene")]
     public void NextScene()
     {
-        if (m_nextSceneName != null)
+        if (!string.IsNullOrEmpty(m_nextSceneName))
         {
             // The scene must be in the build settings to load by name.
             SceneManager.LoadScene(m_nextSceneName);
