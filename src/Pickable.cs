@@ -52,8 +52,7 @@ public class Pickable : Interactable
     {
         // ScreenToWorldPoint treats z as the depth in world units in front of the camera.
         Vector3 mousePos = new Vector3(Input.mousePosition.x, Input.mousePosition.y, m_zDistanceToCamera);
-        Vector3 objectPos = Camera.main.ScreenToWorldPoint(mousePos) + m_pickupOffset;
-        transform.position = objectPos;
+        transform.position = Camera.main.ScreenToWorldPoint(mousePos) + m_pickupOffset;
     }
 
     public void OnDrop()
