@@ -32,7 +32,7 @@ public class CursorStates : MonoBehaviour
     {
         // Every frame this picks EYE or NORMAL, so a HAND, HOLD or HIDDEN set elsewhere lasts one
         // frame at most.
-        if (HotspotFinder.Instance.LookingForHotpoints && !NarrativeUI.Instance.IsInUse)
+        if (HotspotFinder.Instance.LookingForHotspots && !NarrativeUI.Instance.IsInUse)
             SetCursor(State.EYE);
         else
             SetCursor(State.NORMAL);

@@ -13,7 +13,7 @@ public class HotspotFinder : MonoBehaviour
     [SerializeField] private Image m_fillImage;
     [SerializeField] private RectTransform m_fillImageParent;
     public bool ShowCursor => m_showEyeCursor;
-    public bool LookingForHotpoints => m_activeStoryBeat != null && m_activeStoryBeat.IsLookingForHotspots;
+    public bool LookingForHotspots => m_activeStoryBeat != null && m_activeStoryBeat.IsLookingForHotspots;
     public float fill;
     private bool m_showEyeCursor = false;
     private StoryBeat m_activeStoryBeat;

@@ -13,7 +13,7 @@ public class PlayerControls : MonoBehaviour
         get
         {
             // Input runs only while HotspotFinder is looking for hotspots.
-            return HotspotFinder.Instance.LookingForHotpoints;
+            return HotspotFinder.Instance.LookingForHotspots;
         }
     }
     public static Vector3 MousePosition;
